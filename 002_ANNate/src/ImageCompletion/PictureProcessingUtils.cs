@@ -155,6 +155,50 @@ namespace ImageCompletion
 			outPicture = new Picture(inPicture.FileName,newPixels,holes,Picture.Format.RGB,new Size(width,height));
 		}
 
+		//smooths every channel with the kernel centred on each pixel, leaving out the cells outside
+		//the picture or on a hole and dividing by the weights used; a hole keeps its own values
+		public static void Conv(Picture inPicture, double[,] kernel, int pixelDimention, out Picture outPicture)
+		{
+			int height = inPicture.PictureDimentions.Height;
+			int width = inPicture.PictureDimentions.Width;
+			int kernelRadiusY = kernel.GetLength(0)/2;
+			int kernelRadiusX = kernel.GetLength(1)/2;
+			Pixel[,] newPixels=new Pixel[height,width];
+			ArrayList holes = new ArrayList();
+			for (int i=0;i<height;i++)
+			{
+				for (int j=0;j<width;j++)
+				{
+					byte[] data = (byte[])inPicture[i,j].Data.Data.Clone();
+					if (inPicture[i,j] is HolePixel)
+					{
+						newPixels[i,j] = new HolePixel(new PixelData(data),i,j);
+						holes.Add(newPixels[i,j]);
+						continue;
+					}
+					for (int k=0;k<pixelDimention;k++)
+					{
+						double sum=0, sumOfWeights=0;
+						for (int y=i-kernelRadiusY;y<=i+kernelRadiusY;y++)
+						{
+							for (int x=j-kernelRadiusX;x<=j+kernelRadiusX;x++)
+							{
+								if (y>=0 && y<height && x>=0 && x<width && !(inPicture[y,x] is HolePixel))
+								{
+									double weight = kernel[y-i+kernelRadiusY,x-j+kernelRadiusX];
+									sum += weight*inPicture[y,x].Data[k];
+									sumOfWeights += weight;
+								}
+							}
+						}
+						data[k] = (byte)Math.Round(sum/sumOfWeights);
+					}
+					newPixels[i,j] = new RealPixel(new PixelData(data),i,j,true);
+				}
+			}
+			outPicture = new Picture(inPicture.FileName,newPixels,holes,Picture.Format.RGB,new Size(width,height));
+		}
+
 		public static unsafe Bitmap CreateBitmap(Picture inPic)
 		{
 			Bitmap b = new Bitmap(inPic.PictureDimentions.Width,inPic.PictureDimentions.Height);

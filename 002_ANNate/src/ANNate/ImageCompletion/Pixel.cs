@@ -90,11 +90,50 @@ namespace ImageCompletion
 		{									
 			for (int i = 1; i <= 2; i++)
 			{
-				mData[i] = (byte)((mData[i] * Math.Ceiling(303.96/ANNParameters.RGBRange)) - 151.98);
+				mData[i] = (byte)Math.Max(0, (mData[i] * Math.Ceiling(303.96/ANNParameters.RGBRange)) - 151.98);
 			}
 			ConvertYIQ2RGB();			
 							
 		}
 		public abstract void ApplyANNInfo();
+
+		public void AddANNInfo(double[] info, double weight)
+		{
+			if (mANNInfo == null)
+			{
+				mANNInfo = new ANNInfo(ANNParameters.DefaultGuessedIndex,ANNParameters.DefaultDistance);
+			}
+			for (int k = 0; k < ANNParameters.PixelDimention; k++)
+			{
+				mANNInfo.GuessData[k] += info[k] * weight;
+			}
+			mANNInfo.SumOfWeights += weight;
+			mANNInfo.mVectorSize++;
+		}
+
+		//the bytes of a bitmap pixel are B,G,R; Y,I,Q are stored in bytes 0,1,2,
+		//I and Q shifted into 0..255 the way the normalization does
+		private void ConvertRGB2YIQ()
+		{
+			double r = mData[2], g = mData[1], b = mData[0];
+			double scale = Math.Ceiling(303.96/ANNParameters.RGBRange);
+			mData[0] = ToByte(0.299*r + 0.587*g + 0.114*b);
+			mData[1] = ToByte((0.596*r - 0.274*g - 0.322*b + 151.98) / scale);
+			mData[2] = ToByte((0.211*r - 0.523*g + 0.312*b + 151.98) / scale);
+		}
+
+		private void ConvertYIQ2RGB()
+		{
+			double scale = Math.Ceiling(303.96/ANNParameters.RGBRange);
+			double y = mData[0], i = mData[1] * scale - 151.98, q = mData[2] * scale - 151.98;
+			mData[2] = ToByte(y + 0.956*i + 0.621*q);
+			mData[1] = ToByte(y - 0.272*i - 0.647*q);
+			mData[0] = ToByte(y - 1.106*i + 1.703*q);
+		}
+
+		private static byte ToByte(double inValue)
+		{
+			return (byte)Math.Max(0, Math.Min(ANNParameters.RGBRange-1, Math.Round(inValue)));
+		}
 	}
 }
