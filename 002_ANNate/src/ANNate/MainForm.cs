@@ -128,9 +128,16 @@ namespace ImageCompletion
 
 		public void OpenImage(string inFileName)
 		{
-			mFileName = inFileName;
-			mPBPicture.Image = System.Drawing.Image.FromFile(inFileName);
-			mBTNComplete.Enabled = true;
+			try
+			{
+				mPBPicture.Image = System.Drawing.Image.FromFile(inFileName);
+				mFileName = inFileName;
+				mBTNComplete.Enabled = true;
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(this,ex.Message,"ANNate");
+			}
 		}
 
 		//the hole is the pixels of the hole colour (pure black)
