@@ -201,6 +201,15 @@ namespace ImageCompletion
 			Complete();
 		}
 
+		//saves the bitmap as <picture name><suffix>.png into the target folder, made when missing
+		private string SaveIntoTargetFolder(System.Drawing.Bitmap inBitmap, string inSuffix)
+		{
+			Directory.CreateDirectory(ANNParameters.TargetFolder);
+			string fileName = Path.Combine(ANNParameters.TargetFolder,Path.GetFileNameWithoutExtension(mFileName) + inSuffix + ".png");
+			inBitmap.Save(fileName,ImageFormat.Png);
+			return fileName;
+		}
+
 		private void manager_OnMovedToNewLevel(object sender, ANNManager.RoundLevelEventArgs e)
 		{
 			System.Drawing.Bitmap bitmap = PictureProcessingUtils.CreateBitmap(e.PyramidLevel.Pic);
@@ -210,9 +219,7 @@ namespace ImageCompletion
 				mLBLStatus.Text = "Level " + e.PyramidLevel.LevelNumber + ", round " + e.Round;
 				if (ANNParameters.SaveRounds)
 				{
-					Directory.CreateDirectory(ANNParameters.TargetFolder);
-					bitmap.Save(Path.Combine(ANNParameters.TargetFolder,Path.GetFileNameWithoutExtension(mFileName) +
-						"_level" + e.PyramidLevel.LevelNumber + "_round" + e.Round + ".png"),ImageFormat.Png);
+					SaveIntoTargetFolder(bitmap,"_level" + e.PyramidLevel.LevelNumber + "_round" + e.Round);
 				}
 			}));
 		}
@@ -222,9 +229,7 @@ namespace ImageCompletion
 			System.Drawing.Bitmap bitmap = PictureProcessingUtils.CreateBitmap(((ANNManager)sender).CurrPyramidLevel.Pic);
 			this.Invoke(new MethodInvoker(delegate
 			{
-				Directory.CreateDirectory(ANNParameters.TargetFolder);
-				string resultFile = Path.Combine(ANNParameters.TargetFolder,Path.GetFileNameWithoutExtension(mFileName) + "_completed.png");
-				bitmap.Save(resultFile,ImageFormat.Png);
+				string resultFile = SaveIntoTargetFolder(bitmap,"_completed");
 				mPBPicture.Image = bitmap;
 				mLBLStatus.Text = "Completed: saved " + resultFile;
 				mBTNComplete.Enabled = true;
