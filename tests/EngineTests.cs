@@ -91,6 +91,9 @@ namespace ImageCompletion.Tests
 			Assert.Equal(new Size(8,8),level.Pic.PictureDimentions);
 			Assert.Equal(new Size(8,8),level.DataSet.DsPictures[0].PictureDimentions);
 			Assert.Equal(4,level.Pic.Holes.Count);
+			Picture quarter;
+			PictureProcessingUtils.Resize(Pictures.Uniform(9,3,5,30,60,120),4,out quarter); // rows and columns 0, 4, 8
+			Assert.Equal(new Size(3,3),quarter.PictureDimentions);
 			for (int row = 0; row < 8; row++)
 				for (int col = 0; col < 8; col++)
 				{
@@ -111,10 +114,12 @@ namespace ImageCompletion.Tests
 			picture.ConvertPixelsFromRGBToNormalizedYIQ();
 			Assert.Equal(29,picture[0,0].Data[0]); // luma of blue
 			Assert.Equal(150,picture[0,1].Data[0]); // luma of green
+			Assert.Equal(34,picture[0,0].Data[1]); // (I + 151.98) / 2 of blue
+			Assert.Equal(115,picture[0,0].Data[2]); // (Q + 151.98) / 2 of blue
 			picture.ConvertPixelsFromNormalizedYIQToRGB();
 
 			for (int col = 0; col < colours.Length; col++)
-				Pictures.AssertColour(colours[col],picture[0,col],8);
+				Pictures.AssertColour(colours[col],picture[0,col],4);
 		}
 
 		[Fact]
@@ -147,6 +152,7 @@ namespace ImageCompletion.Tests
 			Pictures.AssertColour(Color.White,picture[2,2],0);
 			Pictures.AssertColour(Color.FromArgb(10,10,10),picture[3,3],0);
 			Pictures.AssertColour(Color.FromArgb(11,11,11),picture[4,4],0);
+			Assert.Equal(11,picture.MaxDistance);
 		}
 	}
 }

@@ -515,8 +515,8 @@ namespace ImageCompletion
 					}
 					else
 					{
-						mMaxDistance = mMaxDistance-ANNParameters.BoundaryStartDistance+1;
-						if (mMaxDistance < ANNParameters.RGBRange)
+						double maxDistance = mMaxDistance-ANNParameters.BoundaryStartDistance+1;
+						if (maxDistance < ANNParameters.RGBRange)
 						{
 							for (int k=0;k<ANNParameters.PixelDimention;k++)
 							{
@@ -527,7 +527,7 @@ namespace ImageCompletion
 						{
 							for (int k=0;k<ANNParameters.PixelDimention;k++)
 							{
-								mPixels[i,j].Data[k]=(byte)(((HolePixel)mPixels[i,j]).DistanceFromBoundaries/Math.Ceiling(mMaxDistance/ANNParameters.RGBRange));
+								mPixels[i,j].Data[k]=(byte)(((HolePixel)mPixels[i,j]).DistanceFromBoundaries/Math.Ceiling(maxDistance/ANNParameters.RGBRange));
 							}
 						}
 					}

@@ -122,8 +122,8 @@ namespace ImageCompletion
 		public static void Resize(Picture inPicture, int inResizeFactor, out Picture outPicture)
 		{
 			//new width and height resized picture
-			int height = (int)((double)inPicture.PixelsData.GetLength(0)/(double)inResizeFactor+0.5);
-			int width = (int)((double)inPicture.PixelsData.GetLength(1)/(double)inResizeFactor+0.5);
+			int height = (int)Math.Ceiling((double)inPicture.PixelsData.GetLength(0)/(double)inResizeFactor);
+			int width = (int)Math.Ceiling((double)inPicture.PixelsData.GetLength(1)/(double)inResizeFactor);
 
 			if (width==0 || height ==0 )
 				throw new Exception("resize factor is too high");

@@ -79,20 +79,21 @@ namespace ImageCompletion
 
 		public void ConvertFromRGBToNormalizedYIQ()
 		{
-			ConvertRGB2YIQ();
+			double[] yiq = ConvertRGB2YIQ();
 			for (int i = 1; i <= 2; i++)
 			{
-				mData[i] = (byte)((mData[i] + 151.98) / Math.Ceiling(303.96/ANNParameters.RGBRange));
+				mData[i] = (byte)((yiq[i] + 151.98) / Math.Ceiling(303.96/ANNParameters.RGBRange));
 			}	
 		}
 
 		public void ConvertFromNormalizedYIQToRGB()
 		{									
+			double[] yiq = new double[3];
 			for (int i = 1; i <= 2; i++)
 			{
-				mData[i] = (byte)Math.Max(0, (mData[i] * Math.Ceiling(303.96/ANNParameters.RGBRange)) - 151.98);
+				yiq[i] = (mData[i] * Math.Ceiling(303.96/ANNParameters.RGBRange)) - 151.98;
 			}
-			ConvertYIQ2RGB();			
+			ConvertYIQ2RGB(yiq);			
 							
 		}
 		public abstract void ApplyANNInfo();
@@ -111,21 +112,19 @@ namespace ImageCompletion
 			mANNInfo.mVectorSize++;
 		}
 
-		//the bytes of a bitmap pixel are B,G,R; Y,I,Q are stored in bytes 0,1,2,
-		//I and Q shifted into 0..255 the way the normalization does
-		private void ConvertRGB2YIQ()
+		//the bytes of a bitmap pixel are B,G,R; Y is stored in byte 0,
+		//Y,I,Q are returned for the normalization to store I and Q in bytes 1,2
+		private double[] ConvertRGB2YIQ()
 		{
 			double r = mData[2], g = mData[1], b = mData[0];
-			double scale = Math.Ceiling(303.96/ANNParameters.RGBRange);
 			mData[0] = ToByte(0.299*r + 0.587*g + 0.114*b);
-			mData[1] = ToByte((0.596*r - 0.274*g - 0.322*b + 151.98) / scale);
-			mData[2] = ToByte((0.211*r - 0.523*g + 0.312*b + 151.98) / scale);
+			return new double[] { mData[0], 0.596*r - 0.274*g - 0.322*b, 0.211*r - 0.523*g + 0.312*b };
 		}
 
-		private void ConvertYIQ2RGB()
+		//Y from byte 0, I and Q as the normalization has restored them
+		private void ConvertYIQ2RGB(double[] inYIQ)
 		{
-			double scale = Math.Ceiling(303.96/ANNParameters.RGBRange);
-			double y = mData[0], i = mData[1] * scale - 151.98, q = mData[2] * scale - 151.98;
+			double y = mData[0], i = inYIQ[1], q = inYIQ[2];
 			mData[2] = ToByte(y + 0.956*i + 0.621*q);
 			mData[1] = ToByte(y - 0.272*i - 0.647*q);
 			mData[0] = ToByte(y - 1.106*i + 1.703*q);
