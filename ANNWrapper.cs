@@ -27,7 +27,7 @@ public class ANNkdTreeWrapper
           mpDataSet[i][j] = pData[i * neighbourDim + j];
       }
     }
-    ANNkd_tree* pTree = (ANNkd_tree*)Module.@new((uint)sizeof(ANNkd_tree));
+    ANNkd_tree* pTree = (ANNkd_tree*)Module.New((uint)sizeof(ANNkd_tree));
     mpKdTree = Module.ConstructKdTree(pTree, mpDataSet, dataSetSize, neighbourDim, 1, 5); // bucket size 1, ANN_KD_SUGGEST
   }
 
@@ -36,7 +36,7 @@ public class ANNkdTreeWrapper
     if (mpKdTree != null)
     {
       Module.DestructKdTree(mpKdTree);
-      Module.delete(mpKdTree);
+      Module.Delete(mpKdTree);
     }
     if (mpDataSet != null)
     {

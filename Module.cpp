@@ -11,9 +11,9 @@ extern "C"
 
 	void* NewArray(unsigned int size) { return ::operator new[](size); }
 
-	void Delete(void* p) { ::operator delete(p); }
+	void Delete(void* memory) { ::operator delete(memory); }
 
-	void DeleteArray(void* p) { ::operator delete[](p); }
+	void DeleteArray(void* memory) { ::operator delete[](memory); }
 
 	ANNkd_tree* ConstructKdTree(ANNkd_tree* memory, ANNpointArray points, int n, int dim, int bucketSize, int splitRule)
 	{
