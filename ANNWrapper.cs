@@ -46,7 +46,7 @@ public class ANNkdTreeWrapper
     }
   }
 
-  public void __dtor() {
+  public void Dispose() {
     System.GC.SuppressFinalize(this);
     typeof(object).GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, null);
   }

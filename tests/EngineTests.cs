@@ -75,7 +75,7 @@ namespace ImageCompletion.Tests
 
 			ANNkdTreeWrapper tree = new ANNkdTreeWrapper(ref data[0,0],4,3);
 			tree.ANNSearch(ref queries[0,0],3,ref index[0],ref dist[0]);
-			tree.__dtor();
+			tree.Dispose();
 
 			Assert.Equal(new int[] { 1, 3, 2 },index);
 			Assert.Equal(new double[] { 5, 75, 125 },dist);
