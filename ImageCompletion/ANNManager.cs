@@ -56,16 +56,16 @@ namespace ImageCompletion
 		int mNumOfANNRounds;
 		int mNumberOfLevels;
 		ANNDataSet mOriginalDataSet;
-		Picture mOrigianlSource;
+		Picture mOriginalSource;
 		PyramidLevel mCurrPyramidLevel;
 		#endregion
 
 		#region Constructors
-		public ANNManager(ANNDataSet inOriginalDataSet,Picture inOrigianlSource, 
+		public ANNManager(ANNDataSet inOriginalDataSet,Picture inOriginalSource, 
 							int inNumberOfLevels, int inNumberOfRounds)
 		{
 			mOriginalDataSet = inOriginalDataSet;
-			mOrigianlSource = inOrigianlSource;
+			mOriginalSource = inOriginalSource;
 			mNumberOfLevels = inNumberOfLevels;
 			mNumOfANNRounds = inNumberOfRounds;
 		}	
@@ -76,9 +76,9 @@ namespace ImageCompletion
 		{
 			get { return mOriginalDataSet; }			
 		}
-		public Picture OrigianlSource
+		public Picture OriginalSource
 		{
-			get { return mOrigianlSource; }
+			get { return mOriginalSource; }
 		}
 		public PyramidLevel CurrPyramidLevel
 		{
@@ -95,7 +95,7 @@ namespace ImageCompletion
 			try
 			{												
 				PyramidLevel currLevel = PyramidLevel.CreateLevel(mOriginalDataSet,
-																	mOrigianlSource,
+																	mOriginalSource,
 																	mNumberOfLevels);
 				
 				GC.Collect();
@@ -115,7 +115,7 @@ namespace ImageCompletion
 				//From the level before the last to the first one
 				for (int levelIndex = mNumberOfLevels-1; levelIndex >= ANNParameters.FirstLevel; levelIndex--)
 				{
-					newLevel = PyramidLevel.CreateLevel(mOriginalDataSet,mOrigianlSource, levelIndex);					
+					newLevel = PyramidLevel.CreateLevel(mOriginalDataSet,mOriginalSource, levelIndex);					
 					
 					CopyGuess(currLevel,newLevel);
 					

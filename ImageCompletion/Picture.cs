@@ -29,7 +29,7 @@ namespace ImageCompletion
 		private int mNumOfCompleteNeighbourhoods;
 		    
         //part of the picture to be handled first
-		private Queue mBoudnaryHoles;
+		private Queue mBoundaryHoles;
 
 		//max distance from the boundaries
 		private double mMaxDistance;
@@ -88,11 +88,11 @@ namespace ImageCompletion
 			get {return mFileName;}
 		}
 
-		public int NumOfComleteNeighbourhoods {get{return mNumOfCompleteNeighbourhoods;}}
+		public int NumOfCompleteNeighbourhoods {get{return mNumOfCompleteNeighbourhoods;}}
 
 		public double MaxDistance {get{return mMaxDistance;}}
 
-		public Queue BoundaryHoles {get{return (Queue)mBoudnaryHoles.Clone();}}
+		public Queue BoundaryHoles {get{return (Queue)mBoundaryHoles.Clone();}}
 		#endregion
 		#region public methods
 
@@ -407,10 +407,10 @@ namespace ImageCompletion
 			mMaxDistance=1;
 			
 			//find the boundaries of the hole
-			ComputeBounaryHoles();
+			ComputeBoundaryHoles();
             
 			//will traverse over the boundaries and mark the distance of every pixel from boundary
-			Queue tmpQue = (Queue)mBoudnaryHoles.Clone();
+			Queue tmpQue = (Queue)mBoundaryHoles.Clone();
 			while(tmpQue.Count!=0)
 			{
 				HolePixel currPixel = (HolePixel)tmpQue.Dequeue();
@@ -457,7 +457,7 @@ namespace ImageCompletion
 		{
 			mBorderPixels = new ArrayList(mHoles.Count);
 			
-			Queue temp = (Queue)mBoudnaryHoles.Clone();
+			Queue temp = (Queue)mBoundaryHoles.Clone();
 			while(temp.Count!=0)
 			{
 				HolePixel currPixel=(HolePixel)temp.Dequeue();
@@ -536,9 +536,9 @@ namespace ImageCompletion
 		}
 
          //computes the boudaries and saves them in a queue
-		private void ComputeBounaryHoles()
+		private void ComputeBoundaryHoles()
 		{
-			mBoudnaryHoles = new Queue(mHoles.Count);
+			mBoundaryHoles = new Queue(mHoles.Count);
 			foreach (HolePixel currHolePixel in mHoles)
 			{
 				bool isBoundary = false;// weather this pixel is a boundary
@@ -552,7 +552,7 @@ namespace ImageCompletion
 							{
 								isBoundary = true;
 								currHolePixel.DistanceFromBoundaries=ANNParameters.BoundaryStartDistance;
-								mBoudnaryHoles.Enqueue(currHolePixel);
+								mBoundaryHoles.Enqueue(currHolePixel);
 							}
 						}
 					}	
@@ -562,7 +562,7 @@ namespace ImageCompletion
 
 		public void PaintBoundaryPixels()
 		{
-			IEnumerator bi =  mBoudnaryHoles.GetEnumerator();
+			IEnumerator bi =  mBoundaryHoles.GetEnumerator();
 			
 			while(bi.MoveNext())
 			{

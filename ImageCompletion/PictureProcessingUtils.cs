@@ -236,7 +236,7 @@ namespace ImageCompletion
 			long numOfNonHoles=0; // number of complite pixels
 			foreach(Picture p in inDataSetPictures)
 			{
-				numOfNonHoles+=p.NumOfComleteNeighbourhoods;
+				numOfNonHoles+=p.NumOfCompleteNeighbourhoods;
 			}
 			if (numOfNonHoles == 0)
 			{
@@ -249,7 +249,7 @@ namespace ImageCompletion
 			for (int i=0;i<inDataSetPictures.Length;i++)
 			{
 				inDataSetPictures[i].GetNonHoleNeighbourhoods(outNeighbourhoods, currRow, indicesToPixels, pixelsToIndices,i);
-				currRow+=inDataSetPictures[i].NumOfComleteNeighbourhoods;
+				currRow+=inDataSetPictures[i].NumOfCompleteNeighbourhoods;
 			}
 		}
 

@@ -61,7 +61,7 @@ namespace ImageCompletion.Tests
 
 			ANNManager manager = Complete(fileName,null);
 
-			Assert.Same(manager.OrigianlSource,manager.OriginalDataSet.DsPictures[0]);
+			Assert.Same(manager.OriginalSource,manager.OriginalDataSet.DsPictures[0]);
 			using (Bitmap result = new Bitmap(Path.Combine(Path.GetDirectoryName(fileName),"Results/bands_completed.png")))
 			{
 				for (int row = 18; row < 24; row++)
