@@ -143,7 +143,7 @@ namespace ImageCompletion
 		{
             SetEachPixelByCheckingIfSurroundedByHoles();
 			SetHoleBoundariesDistances();
-			ComputeBorderHoles(); //border pixels between holes and pixels
+			ComputeBorderPixels(); //border pixels between holes and pixels
 			ComputeQueries();
 		}
 
@@ -453,7 +453,7 @@ namespace ImageCompletion
 		}
 
 		//border pixels are pixels of the picture that are border pixels (contain holes in its neighbourhood)
-		private void ComputeBorderHoles()
+		private void ComputeBorderPixels()
 		{
 			mBorderPixels = new ArrayList(mHoles.Count);
 			
