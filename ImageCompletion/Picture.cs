@@ -157,20 +157,9 @@ namespace ImageCompletion
 				{
 					byte[] data = new byte[ANNParameters.PixelDimention];
 
-					if (!inMask[i,j])
+					for (int k=0;k<ANNParameters.PixelDimention;k++)
 					{
-						for (int k=0;k<ANNParameters.PixelDimention;k++)
-						{
-							data[k]=inRawData[i,j*ANNParameters.PixelDimention+k];
-						}
-					}
-	
-					else
-					{
-						for (int k=0;k<ANNParameters.PixelDimention;k++)
-						{
-							data[k]=inRawData[i,j*ANNParameters.PixelDimention+k];
-						}	
+						data[k]=inRawData[i,j*ANNParameters.PixelDimention+k];
 					}
 
 					PixelData pdata = new PixelData(data);
@@ -423,7 +412,7 @@ namespace ImageCompletion
 							//not border pixel nor real pixel
 							if (mPixels[y,x] is HolePixel && mPixels[y,x].DistanceFromBoundaries == ANNParameters.DefaultDistance)
 							{
-								mPixels[y,x].DistanceFromBoundaries = ((HolePixel)currPixel).DistanceFromBoundaries+1;
+								mPixels[y,x].DistanceFromBoundaries = currPixel.DistanceFromBoundaries+1;
 							
 								if (mPixels[y,x].DistanceFromBoundaries > mMaxDistance)
 								{
@@ -520,14 +509,14 @@ namespace ImageCompletion
 						{
 							for (int k=0;k<ANNParameters.PixelDimention;k++)
 							{
-								mPixels[i,j].Data[k]=(byte)((HolePixel)mPixels[i,j]).DistanceFromBoundaries;
+								mPixels[i,j].Data[k]=(byte)mPixels[i,j].DistanceFromBoundaries;
 							}
 						}
 						else
 						{
 							for (int k=0;k<ANNParameters.PixelDimention;k++)
 							{
-								mPixels[i,j].Data[k]=(byte)(((HolePixel)mPixels[i,j]).DistanceFromBoundaries/Math.Ceiling(maxDistance/ANNParameters.RGBRange));
+								mPixels[i,j].Data[k]=(byte)(mPixels[i,j].DistanceFromBoundaries/Math.Ceiling(maxDistance/ANNParameters.RGBRange));
 							}
 						}
 					}
@@ -606,7 +595,7 @@ namespace ImageCompletion
 			{
 				for (int j=0;j<ANNParameters.PixelDimention;j++)
 				{
-					((Pixel)mHoles[i]).Data[j]=(byte)255;
+					((Pixel)mHoles[i]).Data[j]=255;
 				}
 			}
 		}
