@@ -28,9 +28,7 @@ namespace ImageCompletion
 				}
 			}
 
-			string newFileName = inPicFileName.Substring(0,index)+"_mask";
-			string s = ".txt";
-			newFileName += (s);
+			string newFileName = inPicFileName.Substring(0,index)+"_mask.txt";
 			PictureBufferFromFile(inPicFileName,out buff,out width,out height);
 			
 
@@ -88,7 +86,7 @@ namespace ImageCompletion
 
 			byte * fileData = (byte *)(void *)pScan0;	
         
-			int advanceToNextLine = row - ((int) (bmFile.Width*ANNParameters.PixelDimention));
+			int advanceToNextLine = row - bmFile.Width*ANNParameters.PixelDimention;
 
 			for(int i=0; i<outHeight; i++)
 			{
@@ -209,7 +207,7 @@ namespace ImageCompletion
 			IntPtr pScan0=bData.Scan0;
 			byte * bufP = (byte *)(void *)pScan0;	
         
-			int advanceToNextLine = row - ((int) (b.Width*ANNParameters.PixelDimention));
+			int advanceToNextLine = row - b.Width*ANNParameters.PixelDimention;
 
 			for (int i=0; i<b.Height; i++)
 			{
