@@ -1,7 +1,7 @@
 using System;
 namespace ImageCompletion
 {
-	public abstract partial class Pixel
+	public abstract class Pixel
 	{
 		protected PixelData mData;
 		protected int mRow;
