@@ -491,6 +491,7 @@ namespace ImageCompletion
         //arranges pixel hole grey level according to the distance from the boundaries
 		public void SetPixelHolesGreyLevelByDistances()
 		{
+			double maxDistance = mMaxDistance-ANNParameters.BoundaryStartDistance+1;
 			for (int i=0;i<mPictureRectSize.Height;i++)
 			{
 				for (int j=0;j<mPictureRectSize.Width;j++)
@@ -504,7 +505,6 @@ namespace ImageCompletion
 					}
 					else
 					{
-						double maxDistance = mMaxDistance-ANNParameters.BoundaryStartDistance+1;
 						if (maxDistance < ANNParameters.RGBRange)
 						{
 							for (int k=0;k<ANNParameters.PixelDimention;k++)
